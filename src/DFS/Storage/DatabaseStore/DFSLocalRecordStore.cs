@@ -1,0 +1,13 @@
+using Garretor.Core;
+using Garretor.Repository;
+
+
+namespace Garretor.CIM.DFS.Storage.DatabaseStore
+{
+    /// <summary>
+    /// All persistence comes from DatabaseStoreBase for the DFSLocalRecords table.
+    /// </summary>
+    internal class DFSLocalRecordStore : DatabaseStoreBase<DFSLocalRecordEntity>, IDatabaseStore<DFSLocalRecordEntity>
+    {
+    }
+}
