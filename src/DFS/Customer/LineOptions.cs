@@ -1,4 +1,3 @@
-using Garretor.Comm.ConfigComponent;
 using Garretor.CIM.DFS.Ruler.Directory;
 
 namespace Garretor.CIM.DFS.Customer;

@@ -2,7 +2,6 @@ using Garretor.App;
 using Garretor.CIM.DFS.Ruler.File;
 using Garretor.CIM.DFS.Storage.DatabaseStore;
 using Garretor.Repositories;
-using Garretor.Timer;
 
 namespace Garretor.CIM.DFS.Extensions;
 public static class AppBuilderExtensions

@@ -3,7 +3,7 @@ namespace Garretor.CIM.Entities.WorkLayouts
     /// <summary>
     /// 基础JobData接口类
     /// </summary>
-    public interface IBaseJobData
+    public interface IBaseJobData : IJobDataBase
     {
         /// <summary>
         /// JobID项

@@ -1,7 +1,6 @@
 using System;
 using System.Text.Json;
 using System.Threading.Tasks;
-using Garretor.CIM.Entities.Addresses;
 using Garretor.Utilitys;
 using Garretor.Logging;
 

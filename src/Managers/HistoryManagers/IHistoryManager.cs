@@ -28,8 +28,8 @@ public interface IHistoryManager<TEntity>
     /// Paging defaults differ: 10 rows here, but 50 rows and page 0 in the predicate overload
     /// below.
     /// </summary>
-    Task<(List<TEntity>, long)> GetListAndCountAsync(int pageIndex, int pageSize = 10);
-    Task<(List<TEntity>, long)> GetListAndCountAsync(Expression<Func<TEntity, bool>> predicate, Action<IOrderBy<TEntity>> orderBy, int pageIndex = 0, int pageSize = 50);
+    Task<(List<TEntity> rows, long total)> GetListAndCountAsync(int pageIndex, int pageSize = 10);
+    Task<(List<TEntity> rows, long total)> GetListAndCountAsync(Expression<Func<TEntity, bool>> predicate, Action<IOrderBy<TEntity>> orderBy, int pageIndex = 0, int pageSize = 50);
     Task DeleteAsync(long id);
     Task DeleteManyAsync(List<long> ids);
     Task DeleteAsync(Expression<Func<TEntity, bool>> delPredicate);

@@ -1,6 +1,7 @@
 using Garretor.CIM.ComEnums;
 using Garretor.CIM.Entities.JobDatas;
 using Garretor.CIM.Entities.WorkLayouts;
+using JobDataHistory = Garretor.CIM.Entities.JobDatas.JobDataHistory;
 using Garretor.CIM.Managers.HistoryManagers;
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -1,6 +1,7 @@
 using Garretor.CIM.ComEnums;
 using Garretor.CIM.Entities.JobDatas;
 using Garretor.CIM.Entities.WorkLayouts;
+using JobDataHistory = Garretor.CIM.Entities.JobDatas.JobDataHistory;
 using Garretor.CIM.Managers.HistoryManagers;
 using Garretor.CIM.Managers.WorkLayouts;
 using Garretor.Repositories;
@@ -57,10 +58,10 @@ namespace Garretor.CIM.Managers.JobDatas
                 switch (receiveSendHistoryType)
                 {
                     case BaseJobDataHistoryType.Receive:
-                        SaveSum = _workLayoutConfig.ReceiveHistorySaveSum;
+                        SaveSum = _workLayoutConfig.ReceiveHistoryTotal;
                         break;
                     case BaseJobDataHistoryType.Send:
-                        SaveSum = _workLayoutConfig.SendHistorySaveSum;
+                        SaveSum = _workLayoutConfig.SendHistoryTotal;
                         break;
                     default:break;
                 }

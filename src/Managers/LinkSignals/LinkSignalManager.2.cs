@@ -1,6 +1,5 @@
 using Garretor.CIM.Entities.LinkSignals.Enums;
 using Garretor.CIM.Entities.WorkLayouts;
-using Garretor.CIM.Managers.LinkSignals.LinkSignalEvents;
 using Garretor.Comms.Communicators;
 using Garretor.Dispensers;
 using Garretor.Logging;

@@ -5,13 +5,10 @@ using System.Threading;
 using System.Threading.Tasks;
 using Garretor.CIM.Entities.WorkLayouts;
 using Garretor.Dispensers;
-using Garretor.Misc;
 using Microsoft.Extensions.Hosting;
 using Garretor.Logging;
 using Microsoft.Extensions.Logging;
 using System.Timers;
-using Garretor.CIM.Entities.BQs;
-using Garretor.CIM.Entities.BQs.Events;
 using Garretor.Comms.Accessors;
 using System.Linq;
 
@@ -23,7 +20,7 @@ namespace Garretor.CIM.Managers.LinkSignals
     /// getters and setters only touch the caches; the PLC is accessed only from the timer.
     /// </summary>
     public class LinkSignalManager<TAddress, TUpstreamSignalBitScheme, TDownstreamSignalBitScheme, TJobData> :
-        ILinkSignalManager<TUpstreamSignalBitScheme, TDownstreamSignalBitScheme, TJobData>
+        ILinkSignalManager<TUpstreamSignalBitScheme, TDownstreamSignalBitScheme, TJobData>, IHostedService
         where TUpstreamSignalBitScheme : Enum, new()
         where TDownstreamSignalBitScheme : Enum, new()
         where TJobData : IJobDataBase

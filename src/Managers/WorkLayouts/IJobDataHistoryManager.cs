@@ -22,7 +22,7 @@ namespace Garretor.CIM.Managers.WorkLayouts
         /// Returns one page of entries of the given type together with the total count, so a pager
         /// can size itself from a single call.
         /// </summary>
-        Task<(System.Collections.Generic.List<JobDataHistory> Items, long TotalCount)> GetListAndCountAsync(JobDataHistoryType jobDataHistoryType, int pageIndex);
+        Task<(System.Collections.Generic.List<JobDataHistory> resRecords, long resTotalRecordCount)> GetListAndCountAsync(JobDataHistoryType jobDataHistoryType, int pageIndex);
         /// <summary>
         /// Trims history of the given type according to the svSum setting.
         /// </summary>

@@ -1,4 +1,3 @@
-using Garretor.CIM.Entities.BQs;
 using Garretor.CIM.Entities.WorkLayouts;
 using Garretor.CIM.Managers.HistoryManagers;
 using Garretor.Dispensers;
@@ -22,7 +21,7 @@ namespace Garretor.CIM.Managers.WorkLayouts
     /// Polls every unit's work data on a timer, raises a machine alarm for data-only jobs while in
     /// operation mode, and reports each unit to the display through DataChanged.
     /// </summary>
-    public class WorkLayoutsManager<TJobData> : HistoryManagerBase<JobDataRemove>, IWorkLayoutsManager<TJobData>
+    public class WorkLayoutsManager<TJobData> : HistoryManagerBase<JobDataRemove>, IWorkLayoutsManager<TJobData>, IHostedService
         where TJobData : IJobDataBase
     {
         private readonly ISingleExecutionTimer _timer;

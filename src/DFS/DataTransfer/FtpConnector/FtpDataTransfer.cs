@@ -1,10 +1,8 @@
 using FluentFTP;
 using Garretor.CIM.Extensions;
 using Garretor.CIM.Remoting.FtpModule;
-using Garretor.Comm.ConfigComponent;
 using Garretor.CIM.DFS.Ruler;
 using Garretor.Logging;
-using Garretor.Timer;
 using Microsoft.Extensions.Logging;
 using System;
 using System.Collections.Concurrent;

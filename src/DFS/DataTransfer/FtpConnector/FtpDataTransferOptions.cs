@@ -1,4 +1,3 @@
-using Garretor.Comm.ConfigComponent;
 
 namespace Garretor.CIM.DFS.DataTransfer.FtpConnector;
 

@@ -1,4 +1,3 @@
-using Garretor.CIM.Settings;
 
 namespace Garretor.CIM.DFS.DataTransfer.FtpConnector;
 

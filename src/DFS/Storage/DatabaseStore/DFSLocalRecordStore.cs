@@ -1,5 +1,3 @@
-using Garretor.Core;
-using Garretor.Repository;
 
 
 namespace Garretor.CIM.DFS.Storage.DatabaseStore

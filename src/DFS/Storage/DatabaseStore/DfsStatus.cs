@@ -1,5 +1,4 @@
 using Garretor.CIM.DFS.Storage.LocalStore;
-using Garretor.Entities.Attributes;
 using Newtonsoft.Json;
 using System.ComponentModel;
 using System.Text.Json.Serialization;

@@ -24,6 +24,6 @@ internal interface IDatabaseStore<TEntity> where TEntity : Entity, new()
     /// Returns a page plus a long. The defaults are page 0 of 50 rows, and includeDetails is false
     /// here, unlike in GetAsync.
     /// </summary>
-    Task<(List<TEntity>, long)> GetListAsync(Expression<Func<TEntity, bool>> predicate, int pageIndex = 0, int pageSize = 50, bool includeDetails = false, CancellationToken cancellationToken = default);
-    Task<(List<TEntity>, long)> GetListAsync(Expression<Func<TEntity, bool>> predicate, Action<Repositories.IOrderBy<TEntity>> orderBy, int pageIndex = 0, int pageSize = 50, bool includeDetails = false, CancellationToken cancellationToken = default);
+    Task<(List<TEntity> Items, long TotalCount)> GetListAsync(Expression<Func<TEntity, bool>> predicate, int pageIndex = 0, int pageSize = 50, bool includeDetails = false, CancellationToken cancellationToken = default);
+    Task<(List<TEntity> Items, long TotalCount)> GetListAsync(Expression<Func<TEntity, bool>> predicate, Action<Repositories.IOrderBy<TEntity>> orderBy, int pageIndex = 0, int pageSize = 50, bool includeDetails = false, CancellationToken cancellationToken = default);
 }

@@ -1,5 +1,4 @@
 using Garretor.CIM.DFS.Storage.LocalStore;
-using Garretor.CIM.Framework.Exceptions;
 
 namespace Garretor.CIM.DFS.Ruler.File.Implements;
 
