@@ -25,7 +25,7 @@ public class FilePersistOptions
     {
         get;
         private set;
-    }
+    } = Encoding.UTF8;
 
     /// <summary>
     /// 编码格式 可参照：<see cref="Encoding.GetEncoding(string)"/>
@@ -53,8 +53,7 @@ public class FilePersistOptions
     }
 
     /// <summary>
-    /// The backing field starts as the UTF-8 name, but the Encoding property stays null until
-    /// EncodingName is assigned.
+    /// The backing field starts as the UTF-8 name, matching the default Encoding.
     /// </summary>
     private string _encodingName = Encoding.UTF8.HeaderName.ToUpper();
 }

@@ -34,9 +34,7 @@ internal class DfsFileStore : IFileStore
 
         CreateDirectory(localFilePath);
 
-        // OpenWrite does not truncate, so a shorter new content leaves trailing bytes of an older,
-        // longer file.
-        using (var fs = File.OpenWrite(localFilePath))
+        using (var fs = File.Create(localFilePath))
         {
             using (var sw = new StreamWriter(fs, encoding))
             {

@@ -19,11 +19,10 @@ namespace Garretor.Comms.DFS
         /// deserialization.
         /// </summary>
         [JsonIgnore]
-        public Encoding Encoding { get; set; }
+        public Encoding Encoding { get; set; } = Encoding.UTF8;
 
         /// <summary>
-        /// Defaults to the upper-cased UTF-8 header name, so Encoding is only set once EncodingName
-        /// is assigned.
+        /// Defaults to the upper-cased UTF-8 header name, matching the default Encoding.
         /// </summary>
         private string _encodingName = Encoding.UTF8.HeaderName.ToUpper();
         public string EncodingName
