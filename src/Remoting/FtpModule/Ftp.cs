@@ -28,9 +28,12 @@ namespace Garretor.CIM.Remoting.FtpModule {
         /// </summary>
         public int RetryTimes {
             get => _retryTimes;
-            // The value reaches the client only when Initialize builds it in the constructor.
-            // Setting RetryTimes afterwards does not change the client's RetryAttempts.
-            set => _retryTimes = value;
+            set {
+                _retryTimes = value;
+                if (this._ftpClient != null) {
+                    this._ftpClient.RetryAttempts = value;
+                }
+            }
         }
 
         /// <summary>

@@ -25,7 +25,7 @@ public class FtpDataTransfer : IFtpDataTransfer, IDisposable
     {
         _ftpDataTransferOptions = options;
         // The connection lives as long as this object and is released in Dispose.
-        _ftp = new Ftp(ftpServer.Ip, ftpServer.UserId, ftpServer.Password);
+        _ftp = new Ftp(ftpServer.Ip, ftpServer.Port, ftpServer.UserId, ftpServer.Password);
         _logger = LoggerFactory.Instance.CreateLogger(GetType());
     }
 
