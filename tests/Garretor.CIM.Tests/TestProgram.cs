@@ -1,5 +1,8 @@
+using System.Collections.Concurrent;
 using System.Reflection;
 using Garretor.CIM.DFS.Ruler.File;
+using Garretor.CIM.Entities.WorkLayouts;
+using Garretor.Dispensers;
 
 // 测试共用静态单例（仓储、消息中心、语言、入口程序集），不并行运行
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -27,6 +30,37 @@ public class TestFileTypeHandler : IFileExtensionDescripHandler<TestFileType>
             TestFileType.Dummy => ".dmy",
             _ => "_OK"
         });
+}
+
+/// <summary>
+/// 扮演调用本库的程序：工单数据
+/// </summary>
+public record TestJob : IBaseJobData
+{
+    public string JobID { get; set; }
+}
+
+/// <summary>
+/// 扮演调用本库的程序：机台存取器，记录收到的调用
+/// </summary>
+public class TestAccessor : IDispenserAccessorBase<TestJob>
+{
+    public volatile bool OperationMode;
+    public UnitInfo<TestJob>[] Units = Array.Empty<UnitInfo<TestJob>>();
+    public readonly ConcurrentQueue<string> Calls = new();
+
+    public bool GetOperationMode() => OperationMode;
+    public string GetCurrentOperatorId() => "OP01";
+    public void WorkLayoutDataOnlyAlarm(JobDataInfo<TestJob> jobDataInfo) => Calls.Enqueue("alarm " + jobDataInfo.JobData.JobID);
+    public void SignalForceOutput(bool On) => Calls.Enqueue("force " + On);
+    public void UpStreamSignalForceClear() => Calls.Enqueue("clear upstream");
+    public void DownStreamSignalForceClear() => Calls.Enqueue("clear downstream");
+    public void T1TimeOut(string EventName) => Calls.Enqueue("T1 " + EventName);
+    public void T2TimeOut(string EventName) => Calls.Enqueue("T2 " + EventName);
+    public UnitInfo<TestJob>[] GetCurrentUnitInfos() => Units;
+    public JobDataInfo<TestJob> GetJobDataInfo(JobDataInfo<TestJob> jobDataInfo) => jobDataInfo;
+    public bool SetJobDataInfo(JobDataInfo<TestJob> jobDataInfo) => true;
+    public bool MoveJobDataInfo(JobDataInfo<TestJob> primaryJobDataInfo, JobDataInfo<TestJob> targetJobDataInfo) => true;
 }
 
 public static class TestProgram

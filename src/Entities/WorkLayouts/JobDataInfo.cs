@@ -90,9 +90,7 @@ public class JobDataInfo<TJobData> where TJobData : IJobDataBase
         if (JobDataStatus != tmp.JobDataStatus)
             return false;
 
-        // Throws NullReferenceException when this JobData is null and the other object is a
-        // matching JobDataInfo.
-        if (!JobData.Equals(tmp.JobData))
+        if (!Equals(JobData, tmp.JobData))
             return false;
 
         return true;
