@@ -32,10 +32,10 @@ public class DfsRecordTests : IDisposable
         var console = Console.Out;
         Console.SetOut(output);
         var options = new FilePersistOptions { LocalStoreDirectory = _dir, LocalDurationDays = 3 };
-        IAppBuilder app;
+        var app = new AppBuilder();
         try
         {
-            app = new AppBuilder().UseDFS(_repository, options);
+            Assert.Same(app, app.UseDFS(_repository, options));
         }
         finally
         {
