@@ -187,6 +187,7 @@ public class AddressAndUtilityTests : IDisposable
         Assert.Contains(typeof(TestAccessor), AssemblyUtils.GetTypesImplementingOf<Garretor.Dispensers.IDispenserAccessorBase<TestJob>>(typeof(TestAccessor).Assembly.Location));
         Assert.Equal(handlers, AssemblyUtils.GetTypesImplementingOf(typeof(TestAccessor).Assembly.Location, typeof(IFileExtensionDescripHandler<TestFileType>)));
         Assert.Contains(typeof(Repositories.Repository), AssemblyUtils.GetTypesImplementingOf<Repositories.IRepository>());
+        Assert.Equal(new[] { typeof(Press), typeof(FastPress) }, AssemblyUtils.GetTypesImplementingOf(typeof(Machine)));
 
         var method = AssemblyUtils.MakeGenericMethod(typeof(EnumerationUtils), nameof(EnumerationUtils.ToDictionary), typeof(Shift), typeof(int));
         Assert.Equal(2, ((IDictionary<string, int>)method.Invoke(null, null))["Night"]);
@@ -195,4 +196,9 @@ public class AddressAndUtilityTests : IDisposable
         Assert.False(AssemblyUtils.CheckGenericArgumentsIsEqual(new[] { typeof(TestJob) }, typeof(string)));
         Assert.False(AssemblyUtils.CheckGenericArgumentsIsEqual(new[] { typeof(TestJob) }, typeof(TestJob), typeof(TestJob)));
     }
+
+    // 三级派生：Machine ← Press ← FastPress
+    public class Machine { }
+    public class Press : Machine { }
+    public class FastPress : Press { }
 }

@@ -3,7 +3,9 @@ using Garretor.App;
 using Garretor.CIM.Broadcast;
 using Garretor.CIM.DFS;
 using Garretor.CIM.DFS.Extensions;
+using Garretor.CIM.DFS.Ruler.Directory;
 using Garretor.CIM.DFS.Ruler.File;
+using Garretor.CIM.DFS.Ruler.File.Implements;
 using Garretor.CIM.DFS.Storage.DatabaseStore;
 using Garretor.Repositories;
 
@@ -105,13 +107,30 @@ public class DfsRecordTests : IDisposable
         var service = DfsRuntime.LocalFileAutoClearService;
         await service.StopAsync(default);
         var manager = new DFSDatabaseManager();
-        var old = await manager.SaveLocalRecordAsync(LocalRecord("OLD", _dir));
-        var recent = await manager.SaveLocalRecordAsync(LocalRecord("NEW", _dir));
-        foreach (var record in new[] { old, recent })
+        // 与程序相同：按目录表达式保存文件，并以表达式记录 LocalPath
+        TestProgram.PlayEntryAssembly();
+        var directory = new DirectoryNamingRuleBuilder(DfsRuntime.FilePersistOptions)
+            .AddLevelRule(new LevelNamingRule(new object[] { "LINE1" }))
+            .AddLevelRule(new LevelNamingRule(new object[] { "EQP" }))
+            .BuildExpression();
+        async Task<DFSModel> SaveFile(string panelId)
         {
-            Directory.CreateDirectory(Path.GetDirectoryName(record.LocalFilePath));
-            File.WriteAllText(record.LocalFilePath, record.PanelId);
+            var file = new DataFileBuilder<TestFileType>(directory, TestFileType.Data, new List<string> { panelId }, _dir, DfsRuntime.FilePersistOptions.Encoding);
+            file.AddSectionRule(new SectionNamingRule(new object[] { panelId }));
+            file.Save();
+            var record = await manager.SaveLocalRecordAsync(new DFSLocalRecordModel
+            {
+                PanelId = panelId,
+                FileType = "Data",
+                LocalDirectory = _dir + Path.DirectorySeparatorChar,
+                LocalPath = directory.ToString(),
+                LocalFileName = Path.GetFileName(file.LocalFilePath)
+            });
+            Assert.Equal(file.LocalFilePath, record.LocalFilePath);
+            return record;
         }
+        var old = await SaveFile("OLD");
+        var recent = await SaveFile("NEW");
         (await _repository.GetAsync<DFSEntity>(old.Id)).CreationTime = DateTime.Now.AddDays(-4);
         (await _repository.GetAsync<DFSEntity>(recent.Id)).CreationTime = DateTime.Now.AddDays(-2);
 

@@ -43,8 +43,9 @@ public class DfsRulerTests : IDisposable
     public void Naming_joins_levels_and_sections_and_applies_format_modes()
     {
         var directory = DirectoryExpression();
-        Assert.Equal("LINE1\\eqp\\", directory.ToString());
-        Assert.Equal("A\\B\\", new DirectoryNamingRuleBuilder(_options) { FormatMode = FormatMode.Capitalize }
+        var separator = Path.DirectorySeparatorChar;
+        Assert.Equal($"LINE1{separator}eqp{separator}", directory.ToString());
+        Assert.Equal($"A{separator}B{separator}", new DirectoryNamingRuleBuilder(_options) { FormatMode = FormatMode.Capitalize }
             .AddLevelRule(new LevelNamingRule(new object[] { "a" }))
             .AddLevelRule(new LevelNamingRule(new object[] { "b" }))
             .BuildExpression().ToString());
@@ -58,7 +59,7 @@ public class DfsRulerTests : IDisposable
 
         Assert.Equal("p001_result.csv", builder.BuildExpression().ToString());
         Assert.Equal(".csv", builder.FileExtensionDescrip.Suffix);
-        Assert.Equal(Path.Combine(_dir, "LINE1\\eqp\\", "p001_result.csv"), builder.CreateLocalPath());
+        Assert.Equal(Path.Combine(_dir, "LINE1", "eqp", "p001_result.csv"), builder.CreateLocalPath());
     }
 
     [Fact]
@@ -86,15 +87,16 @@ public class DfsRulerTests : IDisposable
     }
 
     [Fact]
-    public void Field_name_outside_naming_pattern_is_refused_when_checked()
+    public void Field_name_outside_naming_pattern_is_refused_when_checked_and_default_areas_do_not_check()
     {
         var pair = new ContentPairRule(Format(checkNaming: true));
         pair.AddField(new("Panel Id", "P001"));
         Assert.Throws<InvalidOperationException>(() => pair.Build());
 
-        var unchecked_ = new ContentPairRule(Format());
-        unchecked_.AddField(new("Panel Id", "P001"));
-        Assert.Equal("Panel Id", unchecked_.Build().HeadArea.ToString());
+        // 默认内容规则：不检查命名，分隔符 "^"，空白值替换为 "***"
+        var unchecked_ = new ContentPairRule(new ContentFormatOptions());
+        unchecked_.AddFields(new List<KeyValuePair<string, string>> { new("Panel Id", "P001"), new("Result", "") });
+        Assert.Equal("Panel Id^Result" + Environment.NewLine + "P001^***", unchecked_.Build().ToString());
     }
 
     [Fact]
@@ -125,7 +127,7 @@ public class DfsRulerTests : IDisposable
             .AddSectionRule(new SectionNamingRule(new object[] { "A" }));
         builder.Save();
 
-        Assert.Equal(Path.Combine(_dir, "LINE1\\eqp\\", "P001_A_OK.csv.dmy"), builder.LocalFilePath);
+        Assert.Equal(Path.Combine(_dir, "LINE1", "eqp", "P001_A_OK.csv.dmy"), builder.LocalFilePath);
         Assert.Equal(string.Empty, File.ReadAllText(builder.LocalFilePath));
     }
 
@@ -138,7 +140,7 @@ public class DfsRulerTests : IDisposable
         builder.AddSectionRule(new SectionNamingRule(new object[] { "P001" }));
         builder.Save();
 
-        Assert.Equal(Path.Combine(_dir, "LINE1\\eqp\\", "P001.png"), builder.LocalFilePath);
+        Assert.Equal(Path.Combine(_dir, "LINE1", "eqp", "P001.png"), builder.LocalFilePath);
         Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(builder.LocalFilePath));
     }
 

@@ -112,8 +112,7 @@ public static class AssemblyUtils
         // The query is lazy and enumerated twice, once for AddRange and once for the recursion.
         results.AddRange(types);
         
-        // Each match is searched again as a non-generic base, which adds its subclasses and can
-        // add duplicates of them.
+        // Each match is searched again as a non-generic base, which adds its subclasses.
         foreach (var type in types)
         {
             // 方便继续获取下一级别的派生类型
@@ -129,16 +128,9 @@ public static class AssemblyUtils
     /// <param name="results"></param>
     private static void GetDerivedFromNonGeneric(Type[] sourceTypes, Type desireType, ref List<Type> results)
     {
-        // IsAssignableFrom already includes indirect subclasses, so the recursion adds them again
-        // and the list may contain duplicates.
+        // IsAssignableFrom already includes indirect subclasses, so no further level is searched.
         var types = sourceTypes.Where(t => t != desireType && desireType.IsAssignableFrom(t));
         results.AddRange(types);
-
-        foreach (var type in types)
-        {
-            // 方便继续获取下一级别的派生类型
-            GetTypesImplementingOf(sourceTypes, type, ref results);
-        }
     }
 
     /// <summary>

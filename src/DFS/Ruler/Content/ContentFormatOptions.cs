@@ -9,9 +9,9 @@ public class ContentFormatOptions
     /// <summary>
     /// 第一行标题内容规则
     /// </summary>
-    public HeadAreaContentFormatOptions HeadArea { get; set; }
+    public HeadAreaContentFormatOptions HeadArea { get; set; } = new HeadAreaContentFormatOptions();
     /// <summary>
     /// 数据部分内容规则
     /// </summary>
-    public DataAreaContentFormatOptions DataArea { get; set; }
+    public DataAreaContentFormatOptions DataArea { get; set; } = new DataAreaContentFormatOptions();
 }

@@ -6,9 +6,9 @@ namespace Garretor.CIM.DFS.Ruler.Directory;
 internal class DirectoryNamingRulerResultExpression : IDirectoryNamingRulerResultExpression
 {
     /// <summary>
-    /// Backslash is used as a literal separator rather than Path.DirectorySeparatorChar.
+    /// 目录层级分隔符 (Path.DirectorySeparatorChar)
     /// </summary>
-    public const string NamigSeperator = "\\";
+    public static readonly string NamigSeperator = Path.DirectorySeparatorChar.ToString();
 
     /// <summary>
     /// 目录层级命名
@@ -22,8 +22,8 @@ internal class DirectoryNamingRulerResultExpression : IDirectoryNamingRulerResul
 
     public override string ToString()
     {
-        // The trailing empty join adds a final backslash, so ["A","B"] gives "A\\B\\". With no
-        // names, the result is just "\\".
+        // The trailing empty join adds a final separator, so ["A","B"] gives "A\\B\\" on Windows
+        // and "A/B/" elsewhere. With no names, the result is just the separator.
         return string.Join(NamigSeperator, string.Join(NamigSeperator, Names), string.Empty);
     }
 }
