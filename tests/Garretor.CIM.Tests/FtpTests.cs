@@ -69,7 +69,7 @@ public class FtpTests : IClassFixture<FtpServerFixture>, IDisposable
         using var ftp = NewFtp();
         Assert.True(await ftp.ConnectAsync());
         Assert.True(await ftp.MakeDirAsync("async/sub"));
-        Assert.Equal(FtpStatus.Success, await ftp.UploadFileAsync(LocalFile("a.txt", "A"), "async"));
+        Assert.Equal(FtpStatus.Success, await ftp.UploadFileAsync(LocalFile("a.txt", "E10"), "async"));
         Assert.Equal(FtpStatus.Success, await ftp.UploadFileAsync(LocalFile("b.txt", "B"), "async", "renamed.txt"));
         Assert.Equal(1, await ftp.UploadFilesAsync(new[] { LocalFile("c.txt", "C") }, "async/many"));
 
@@ -77,8 +77,11 @@ public class FtpTests : IClassFixture<FtpServerFixture>, IDisposable
         Assert.True(await ftp.IsFileExistsAsync("async/many/c.txt"));
         Assert.True(await ftp.IsDirExistsAsync("async/sub"));
 
+        // 覆盖本地较旧、较短的副本
+        Directory.CreateDirectory(Path.Combine(_local, "down"));
+        File.WriteAllText(Path.Combine(_local, "down", "a.txt"), "F9");
         Assert.Equal(FtpStatus.Success, await ftp.DownloadFileAsync(Path.Combine(_local, "down"), "async/a.txt"));
-        Assert.Equal("A", File.ReadAllText(Path.Combine(_local, "down", "a.txt")));
+        Assert.Equal("E10", File.ReadAllText(Path.Combine(_local, "down", "a.txt")));
         Assert.Equal(1, await ftp.DownloadFilesAsync(Path.Combine(_local, "many"), new[] { "async/many/c.txt" }));
         Assert.True(File.Exists(Path.Combine(_local, "many", "c.txt")));
 
@@ -148,7 +151,20 @@ public class FtpTests : IClassFixture<FtpServerFixture>, IDisposable
                 Assert.False(string.IsNullOrEmpty(result.ErrorMessage));
                 Assert.False((await transfer.MakeDirAsync(DirectoryExpression("LINE1"))).IsSuccess);
             }
-            Assert.Equal(4, logged.Count(entry => entry.Item1 == LogLevel.Error));
+
+            // 服务器可用而本地文件不存在：Ftp 应答 Failed
+            var missing = Path.Combine(_local, "missing.csv");
+            using (var transfer = new FtpDataTransfer(new FtpServer { Ip = "127.0.0.1", Port = _server.Port, UserId = FtpServerFixture.User, Password = FtpServerFixture.Password }, new FtpDataTransferOptions()))
+            {
+                foreach (var result in new[] { await transfer.UploadAsync(missing, DirectoryExpression("LINE1")),
+                             await transfer.UploadAsync(missing, DirectoryExpression("LINE1"), DirectoryExpression("x")) })
+                {
+                    Assert.False(result.IsSuccess);
+                    Assert.Contains(missing, result.ErrorMessage);
+                }
+            }
+            Assert.Equal(6, logged.Count(entry => entry.Item1 == LogLevel.Error));
+            Assert.Contains(logged, entry => entry.Item2.Contains(missing));
             Assert.False(Directory.Exists(Remote("LINE1")));
         }
         finally

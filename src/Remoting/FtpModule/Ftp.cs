@@ -340,7 +340,7 @@ namespace Garretor.CIM.Remoting.FtpModule {
 
             // 下载文件
             var localFilePath = Path.Combine(localDirectory, Path.GetFileName(remotePath));
-            return await this._ftpClient.DownloadFileAsync(localFilePath, remotePath, token: token);
+            return await this._ftpClient.DownloadFileAsync(localFilePath, remotePath, FtpLocalExists.Overwrite, token: token);
         }
 
         /// <inheritdoc/>

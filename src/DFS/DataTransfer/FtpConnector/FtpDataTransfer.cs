@@ -52,7 +52,9 @@ public class FtpDataTransfer : IFtpDataTransfer, IDisposable
             });
             // A cancelled token surfaces here as an exception and is caught below, returning
             // IsSuccess false.
-            await _ftp.UploadFileAsync(localFilePath, remoteDirectoryExpression.ToString(), token);
+            // Ftp 以 Failed 应答（如本地文件不存在、连接失败）时按失败处理
+            if (await _ftp.UploadFileAsync(localFilePath, remoteDirectoryExpression.ToString(), token) == FtpStatus.Failed)
+                throw new InvalidOperationException($"FTP上传失败：{localFilePath}");
         }
         catch (Exception ex)
         {
@@ -82,7 +84,8 @@ public class FtpDataTransfer : IFtpDataTransfer, IDisposable
                 value3 = remoteFileNameExpression.ToString(),
             });
             // Uploads under the name from remoteFileNameExpression instead of the local file name.
-            await _ftp.UploadFileAsync(localFilePath, remoteDirectoryExpression.ToString(), remoteFileNameExpression.ToString(), token);
+            if (await _ftp.UploadFileAsync(localFilePath, remoteDirectoryExpression.ToString(), remoteFileNameExpression.ToString(), token) == FtpStatus.Failed)
+                throw new InvalidOperationException($"FTP上传失败：{localFilePath}");
         }
         catch (Exception ex)
         {
