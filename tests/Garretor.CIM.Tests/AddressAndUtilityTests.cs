@@ -180,6 +180,9 @@ public class AddressAndUtilityTests : IDisposable
         Assert.Equal(new[] { typeof(TestFileTypeHandler) }, handlers);
         Assert.IsType<TestFileTypeHandler>(AssemblyUtils.CreateInstanceImplementingOf(typeof(IFileExtensionDescripHandler<TestFileType>)));
         Assert.Null(AssemblyUtils.CreateInstanceImplementingOf(typeof(IFileExtensionDescripHandler<UnhandledFileType>)));
+        // 抽象基类实现接口时，创建的是其具体派生类
+        Assert.Equal(new[] { typeof(MarkFileTypeHandlerBase), typeof(MarkFileTypeHandler) }, AssemblyUtils.GetTypesImplementingOf(typeof(IFileExtensionDescripHandler<MarkFileType>)));
+        Assert.IsType<MarkFileTypeHandler>(AssemblyUtils.CreateInstanceImplementingOf(typeof(IFileExtensionDescripHandler<MarkFileType>)));
 
         var library = typeof(AssemblyUtils).Assembly;
         Assert.Contains(typeof(WorkLayoutsManager<>), AssemblyUtils.GetTypesImplementingOf(library, typeof(HistoryManagerBase<>)));
@@ -195,10 +198,28 @@ public class AddressAndUtilityTests : IDisposable
         Assert.True(AssemblyUtils.CheckGenericArgumentsIsEqual(new[] { typeof(TestJob) }, typeof(TestJob)));
         Assert.False(AssemblyUtils.CheckGenericArgumentsIsEqual(new[] { typeof(TestJob) }, typeof(string)));
         Assert.False(AssemblyUtils.CheckGenericArgumentsIsEqual(new[] { typeof(TestJob) }, typeof(TestJob), typeof(TestJob)));
+        Assert.True(AssemblyUtils.CheckGenericArgumentsIsEqual(new[] { typeof(Machine) }, typeof(Machine)));
     }
 
     // 三级派生：Machine ← Press ← FastPress
     public class Machine { }
     public class Press : Machine { }
     public class FastPress : Press { }
+
+    // 另一文件类型的描述器：抽象基类实现接口
+    public enum MarkFileType
+    {
+        Mark
+    }
+
+    public abstract class MarkFileTypeHandlerBase : IFileExtensionDescripHandler<MarkFileType>
+    {
+        public abstract IFileExtensionDescrip<MarkFileType> Find(MarkFileType fileExtension);
+    }
+
+    public class MarkFileTypeHandler : MarkFileTypeHandlerBase
+    {
+        public override IFileExtensionDescrip<MarkFileType> Find(MarkFileType fileExtension) =>
+            new FileExtensionDescrip<MarkFileType>(fileExtension, "_OK");
+    }
 }

@@ -72,7 +72,7 @@ public static class AssemblyUtils
     }
 
     /// <summary>
-    /// The search strategy depends on the target: interfaces match by name, generic classes match
+    /// The search strategy depends on the target: interfaces match by type, generic classes match
     /// by generic definition, and other classes use assignability.
     /// </summary>
     private static void GetTypesImplementingOf(Type[] sourceTypes, Type desireType, ref List<Type> results)
@@ -143,9 +143,9 @@ public static class AssemblyUtils
     {
         foreach (var type in sourceTypes)
         {
-            // The match is made by simple name only, so IFoo<A> and IFoo<B> both match any
-            // interface named IFoo`1. Abstract classes are included.
-            if (!type.IsInterface && type.GetInterface(desireType.Name) != null)
+            // The interface must be the same type; an open definition such as IFoo<> matches each
+            // IFoo<T>. Abstract classes are included.
+            if (!type.IsInterface && type.GetInterfaces().Any(q => q == desireType || q.IsGenericType && q.GetGenericTypeDefinition() == desireType))
             {
                 results.Add(type);
             }
@@ -167,10 +167,8 @@ public static class AssemblyUtils
         {
             var argType = destGenericArguments[i];
             var qArgType = sourceGenericArguments[i];
-            // Only the first interface that each destination argument implements is used; an
-            // argument that implements no interface fails the match.
-            var argTypeInterface = argType.GetTypeInfo().ImplementedInterfaces.FirstOrDefault();
-            if (argTypeInterface == null || !argTypeInterface.IsAssignableFrom(qArgType))
+            // The source argument matches when it is the destination argument or derives from it.
+            if (!argType.IsAssignableFrom(qArgType))
             {
                 return false;
             }
@@ -222,7 +220,8 @@ public static class AssemblyUtils
 
         // The scan covers the entry assembly only.
         var types = GetTypesImplementingOf(type);
-        foreach (var derivedType in types)
+        // An abstract class cannot be created; its concrete subclasses are in the list themselves.
+        foreach (var derivedType in types.Where(t => !t.IsAbstract))
         {
             var implementedInterfaces = derivedType.GetTypeInfo().ImplementedInterfaces;
             foreach (var implementedInterface in implementedInterfaces)
