@@ -63,6 +63,18 @@ public class DfsRulerTests : IDisposable
     }
 
     [Fact]
+    public void Rules_without_arguments_name_nothing_and_a_directory_without_levels_is_the_store_directory()
+    {
+        Assert.Equal(string.Empty, new LevelNamingRule().Naming());
+        Assert.Equal(string.Empty, new SectionNamingRule().Naming());
+
+        var builder = new DataFileBuilder<TestFileType>(new DirectoryNamingRuleBuilder(_options).BuildExpression(), TestFileType.Data,
+            new List<string>(), _dir, _options.Encoding);
+        builder.AddSectionRule(new SectionNamingRule(new object[] { "P001" }));
+        Assert.Equal(Path.Combine(_dir, "P001.csv"), builder.CreateLocalPath());
+    }
+
+    [Fact]
     public void Data_file_writes_lines_and_content_rule_expressions()
     {
         var pair = new ContentPairRule(Format());

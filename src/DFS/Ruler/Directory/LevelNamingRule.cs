@@ -17,7 +17,7 @@ public class LevelNamingRule : IDirectoryNamingRule
     /// <param name="namingArgs"></param>
     public LevelNamingRule(object[] namingArgs = null)
     {
-        NamingArgs = namingArgs;
+        NamingArgs = namingArgs ?? Array.Empty<object>();
     }
 
     /// <summary>

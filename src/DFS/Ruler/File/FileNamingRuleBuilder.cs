@@ -31,7 +31,7 @@ public abstract class FileNamingRuleBuilder<TFileExtension> : IFileNamingRuleBui
     public IFileExtensionDescrip<TFileExtension> FileExtensionDescrip { get; protected set; }
     protected Encoding Encoding => _encoding;
     
-    public IReadOnlyList<IFileNamingRule> FileNamingRules => _fileNamingRules.AsReadOnly();
+    public IReadOnlyList<IFileNamingRule> FileNamingRules { get; }
     // ReSharper disable once UnusedAutoPropertyAccessor.Global
     internal DFSStore DfsDatabaseStore => _dfsDatabaseStore;
     internal DfsFileStore DfsFileStore => _dfsFileStore;
@@ -62,6 +62,7 @@ public abstract class FileNamingRuleBuilder<TFileExtension> : IFileNamingRuleBui
         _encoding = encoding;
         _dfsFileStore = new DfsFileStore();
         _dfsDatabaseStore = new DFSStore();
+        FileNamingRules = _fileNamingRules.AsReadOnly();
     }
     public  IFileNamingRuleBuilder<TFileExtension> AddSectionRule(IFileNamingRule levelRule)
     {
@@ -75,8 +76,8 @@ public abstract class FileNamingRuleBuilder<TFileExtension> : IFileNamingRuleBui
         // the file name.
         if (_fileExpression != null) return _fileExpression;
         
-        // The lock is taken on the read-only wrapper returned by FileNamingRules, and each call
-        // returns a new wrapper.
+        // The lock is taken on the read-only wrapper returned by FileNamingRules, which is the
+        // same object for every call.
         lock (FileNamingRules)
         {
             var names = new List<string>();
@@ -122,9 +123,10 @@ public abstract class FileNamingRuleBuilder<TFileExtension> : IFileNamingRuleBui
             BuildExpression();
 
         // The result is the store directory, then the directory expression (which ends in a
-        // backslash), then the file name with its suffix.
+        // separator), then the file name with its suffix. With no levels the expression is the
+        // separator alone, which is trimmed so that it does not make the path rooted.
         LocalFilePath = Path.Combine(_localStoreDirectory,
-            DirectoryExpression.ToString(),
+            DirectoryExpression.ToString().TrimStart(Path.DirectorySeparatorChar),
             FileExpression.ToString());
 
         return LocalFilePath;

@@ -8,11 +8,11 @@ public class SectionNamingRule : IFileNamingRule
     public FormatMode FormatMode { get; set; }
 
     /// <summary>
-    /// When namingArgs is null, Naming throws on the first use of NamingArgs.Length.
+    /// When namingArgs is null, the rule has no arguments and names an empty section.
     /// </summary>
     public SectionNamingRule(object[] namingArgs = null)
     {
-        NamingArgs = namingArgs;
+        NamingArgs = namingArgs ?? Array.Empty<object>();
     }
 
     /// <summary>
