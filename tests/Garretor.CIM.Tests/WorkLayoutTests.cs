@@ -147,7 +147,7 @@ public class WorkLayoutTests
     }
 
     [Fact]
-    public void Job_status_follows_panel_and_job_id_and_equality_is_null_safe()
+    public void Job_status_follows_panel_and_job_id_and_equality_is_null_safe_and_hashes_alike()
     {
         Assert.Equal(new[] { JobDataStatus.Empty, JobDataStatus.ProdlOnly, JobDataStatus.ProdlOnly, JobDataStatus.DataOnly, JobDataStatus.Both },
             new[] { Slot(false, null), Slot(true, null), Slot(true, " "), Slot(false, "J1"), Slot(true, "J1") }.Select(s => s.JobDataStatus));
@@ -162,5 +162,6 @@ public class WorkLayoutTests
         Assert.False(Unit("U1").Equals(Unit("U2")));
         Assert.False(Unit("U1").Equals(new UnitInfo<TestJob> { UnitID = "U1" }));
         Assert.True(new UnitInfo<TestJob> { UnitID = "U1" }.Equals(new UnitInfo<TestJob> { UnitID = "U1" }));
+        Assert.Single(new HashSet<UnitInfo<TestJob>> { Unit("U1", Slot(false, null), Slot(true, "J1")), Unit("U1", Slot(false, null), Slot(true, "J1")) });
     }
 }

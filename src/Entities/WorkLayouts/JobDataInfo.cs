@@ -97,8 +97,7 @@ public class JobDataInfo<TJobData> where TJobData : IJobDataBase
     }
     public override int GetHashCode()
     {
-        // Falls back to reference hashing, so equal instances can hash differently in hash-based
-        // collections.
-        return base.GetHashCode();
+        // Hashes the same fields that Equals compares, so equal instances hash alike.
+        return HashCode.Combine(JobDataStatus, JobData);
     }
 }

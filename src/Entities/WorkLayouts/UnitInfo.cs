@@ -41,7 +41,8 @@ public class UnitInfo<TJobData> where TJobData : IJobDataBase
 
     public override int GetHashCode()
     {
-        return base.GetHashCode();
+        // Equal units share their UnitID, so they hash alike.
+        return UnitID?.GetHashCode() ?? 0;
     }
 
     /// <summary>
