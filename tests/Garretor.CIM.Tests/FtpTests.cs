@@ -172,31 +172,4 @@ public class FtpTests : IClassFixture<FtpServerFixture>, IDisposable
             Garretor.Logging.LoggerFactory.Instance = factory;
         }
     }
-
-    /// <summary>
-    /// 记录日志条目的日志工厂
-    /// </summary>
-    private class RecordingLoggerFactory : ILoggerFactory, ILogger
-    {
-        private readonly List<(LogLevel, string)> _entries;
-
-        public RecordingLoggerFactory(List<(LogLevel, string)> entries) => _entries = entries;
-
-        public ILogger CreateLogger(string categoryName) => this;
-
-        public void AddProvider(ILoggerProvider provider)
-        {
-        }
-
-        public void Dispose()
-        {
-        }
-
-        public IDisposable BeginScope<TState>(TState state) where TState : notnull => null;
-
-        public bool IsEnabled(LogLevel logLevel) => true;
-
-        public void Log<TState>(LogLevel logLevel, EventId eventId, TState state, Exception exception, Func<TState, Exception, string> formatter) =>
-            _entries.Add((logLevel, formatter(state, exception)));
-    }
 }

@@ -4,6 +4,7 @@ using Garretor.CIM.Managers.LinkSignals;
 using Garretor.Comms.Communicators;
 using Garretor.Comms.Communicators.Addresses;
 using Microsoft.Extensions.Hosting;
+using Microsoft.Extensions.Logging;
 
 namespace Garretor.CIM.Tests;
 
@@ -165,5 +166,38 @@ public class LinkSignalTests
         manager.UpStreamSignalForceClear();
         manager.DownStreamSignalForceClear();
         Assert.Equal(new[] { "force False", "clear upstream", "clear downstream" }, _accessor.Calls);
+    }
+
+    [Fact]
+    public async Task A_tick_that_fails_is_logged_by_both_managers()
+    {
+        var logged = new List<(LogLevel, string)>();
+        var factory = Garretor.Logging.LoggerFactory.Instance;
+        var recorder = new RecordingLoggerFactory(logged);
+        Garretor.Logging.LoggerFactory.Instance = recorder;
+        try
+        {
+            // 地址包缺少地址：每个周期的写入与读取都抛出
+            var config = new LinkSignalConfig { RefreshGetCycle = 10, SignalCount = 8 };
+            var managers = new IHostedService[]
+            {
+                new LinkSignalManager<int, UpBits, DownBits, TestJob>(new LinkSignalAddressesPacket<int>(), config, _plc, _accessor),
+                new LinkSignalManager<int, UpBits, DownBits, UpBits, DownBits, TestJob>(new LinkSignalAddressesPacket<int>(), config, _plc, _accessor)
+            };
+            foreach (var manager in managers)
+            {
+                await manager.StartAsync(default);
+                Assert.True(TestProgram.WaitUntil(() => recorder.Logged(entries =>
+                    entries.Any(e => e.Item1 == LogLevel.Error && e.Item2.Contains("读取")) &&
+                    entries.Any(e => e.Item1 == LogLevel.Error && e.Item2.Contains("设置")))));
+                await manager.StopAsync(default);
+                Thread.Sleep(50);
+                recorder.Logged(entries => entries.Clear());
+            }
+        }
+        finally
+        {
+            Garretor.Logging.LoggerFactory.Instance = factory;
+        }
     }
 }

@@ -3,6 +3,7 @@ using System.Reflection;
 using Garretor.CIM.DFS.Ruler.File;
 using Garretor.CIM.Entities.WorkLayouts;
 using Garretor.Dispensers;
+using Microsoft.Extensions.Logging;
 
 // 测试共用静态单例（仓储、消息中心、语言、入口程序集），不并行运行
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -89,5 +90,45 @@ public static class TestProgram
             Thread.Sleep(10);
         }
         return true;
+    }
+}
+
+/// <summary>
+/// 记录日志条目的日志工厂
+/// </summary>
+internal class RecordingLoggerFactory : ILoggerFactory, ILogger
+{
+    private readonly List<(LogLevel, string)> _entries;
+
+    public RecordingLoggerFactory(List<(LogLevel, string)> entries) => _entries = entries;
+
+    public ILogger CreateLogger(string categoryName) => this;
+
+    public void AddProvider(ILoggerProvider provider)
+    {
+    }
+
+    public void Dispose()
+    {
+    }
+
+    public IDisposable BeginScope<TState>(TState state) where TState : notnull => null;
+
+    public bool IsEnabled(LogLevel logLevel) => true;
+
+    public void Log<TState>(LogLevel logLevel, EventId eventId, TState state, Exception exception, Func<TState, Exception, string> formatter) =>
+        Logged(entries => entries.Add((logLevel, formatter(state, exception))));
+
+    /// <summary>
+    /// 定时器线程也会写日志，读写都在锁内
+    /// </summary>
+    public T Logged<T>(Func<List<(LogLevel, string)>, T> read)
+    {
+        lock (_entries) return read(_entries);
+    }
+
+    public void Logged(Action<List<(LogLevel, string)>> write)
+    {
+        lock (_entries) write(_entries);
     }
 }

@@ -152,7 +152,7 @@ namespace Garretor.CIM.Managers.LinkSignals
                 {
                     // The final false argument is passed straight to the communicator. The address
                     // is cast to TAddress, which throws InvalidCastException if DataInput holds
-                    // another type; the catch below swallows that.
+                    // another type; the catch below logs that.
                     var UpstreamLink_UpstreamSignalGet_ExecuteResult = _communicator.GetSignals((TAddress)_linkSignalAddressesPacket.UpstreamLink_UpstreamSignalGet.DataInput, _sigCount, false);
                     if (UpstreamLink_UpstreamSignalGet_ExecuteResult.Code == ExecuteCode.Success)
                     {
@@ -168,7 +168,7 @@ namespace Garretor.CIM.Managers.LinkSignals
                             {
                                 // The unbox to ushort works only if the enum's underlying type is
                                 // ushort. Any other underlying type throws InvalidCastException,
-                                // the catch swallows it, and the rest of this cycle's reads are
+                                // the catch logs it, and the rest of this cycle's reads are
                                 // skipped.
                                 var id = (ushort)(object)_upstreamUpSignalBitSchemes[i];                             
                                 // Indexes the raw result, so a result shorter than the enum's
@@ -264,8 +264,9 @@ namespace Garretor.CIM.Managers.LinkSignals
                 }
                 #endregion
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                logger.LogError(ex, "读取联机信号失败");
             }
         }
 
@@ -301,8 +302,9 @@ namespace Garretor.CIM.Managers.LinkSignals
                 }
                 #endregion
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                logger.LogError(ex, "设置联机信号失败");
             }
         }
 

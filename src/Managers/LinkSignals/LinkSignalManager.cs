@@ -265,8 +265,9 @@ namespace Garretor.CIM.Managers.LinkSignals
                 }
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                logger.LogError(ex, "读取联机信号失败");
             }
         }
 
@@ -305,8 +306,9 @@ namespace Garretor.CIM.Managers.LinkSignals
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                logger.LogError(ex, "设置联机信号失败");
             }
         }
         #endregion
