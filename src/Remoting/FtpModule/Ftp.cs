@@ -158,7 +158,7 @@ namespace Garretor.CIM.Remoting.FtpModule {
             var fileNames = new List<string>();
 
             // 连接失败
-            if (!await ConnectAsync(default)) {
+            if (!await ConnectAsync(token)) {
                 return fileNames;
             }
             var fileItems = await this._ftpClient.GetListingAsync(remoteDirectory, token);
@@ -218,7 +218,7 @@ namespace Garretor.CIM.Remoting.FtpModule {
             var ret = FtpStatus.Failed;
 
             // 连接失败
-            if (!await ConnectAsync(default)) {
+            if (!await ConnectAsync(token)) {
                 Debug.WriteLine("未打开ftp连接");
                 return ret;
             }
@@ -242,7 +242,7 @@ namespace Garretor.CIM.Remoting.FtpModule {
             var ret = FtpStatus.Failed;
 
             // 连接失败
-            if (!await ConnectAsync(default)) {
+            if (!await ConnectAsync(token)) {
                 Debug.WriteLine("未打开ftp连接");
                 return ret;
             }
@@ -301,7 +301,7 @@ namespace Garretor.CIM.Remoting.FtpModule {
 
         /// <inheritdoc/>
         public async Task<int> UploadFilesAsync(IEnumerable<string> localFilePaths, string remoteDic, CancellationToken token = default) {
-            if (!await ConnectAsync(default)) {
+            if (!await ConnectAsync(token)) {
                 Debug.WriteLine("未打开ftp连接");
                 return 0;
             }
@@ -329,7 +329,7 @@ namespace Garretor.CIM.Remoting.FtpModule {
 
         /// <inheritdoc/>
         public async Task<FtpStatus> DownloadFileAsync(string localDirectory, string remotePath, CancellationToken token = default) {
-            if (!await ConnectAsync(default)) {
+            if (!await ConnectAsync(token)) {
                 Debug.WriteLine("未打开ftp连接");
                 return FtpStatus.Failed;
             }
@@ -360,7 +360,7 @@ namespace Garretor.CIM.Remoting.FtpModule {
 
         /// <inheritdoc/>
         public async Task<int> DownloadFilesAsync(string localDirectory, IEnumerable<string> remoteFiles, CancellationToken token = default) {
-            if (!await ConnectAsync(default)) {
+            if (!await ConnectAsync(token)) {
                 Debug.WriteLine("未打开ftp连接");
                 return 0;
             }
@@ -386,7 +386,7 @@ namespace Garretor.CIM.Remoting.FtpModule {
 
         /// <inheritdoc/>
         public async Task<bool> IsFileExistsAsync(string remotePath, CancellationToken token = default){
-            if (!await ConnectAsync(default)) {
+            if (!await ConnectAsync(token)) {
                 Debug.WriteLine("未打开ftp连接");
                 return false;
             }
@@ -406,7 +406,7 @@ namespace Garretor.CIM.Remoting.FtpModule {
 
         /// <inheritdoc/>
         public async Task<bool> IsDirExistsAsync(string remotePath, CancellationToken token = default) {
-            if (!await ConnectAsync(default)) {
+            if (!await ConnectAsync(token)) {
                 Debug.WriteLine("未打开ftp连接");
                 return false;
             }
@@ -431,7 +431,7 @@ namespace Garretor.CIM.Remoting.FtpModule {
         /// <inheritdoc/>
         public async Task<bool> MakeDirAsync(string remoteDic, CancellationToken token = default) {
             // 连接失败
-            if (!await ConnectAsync(default)) {
+            if (!await ConnectAsync(token)) {
                 Debug.WriteLine("未打开ftp连接");
                 return false;
             }
