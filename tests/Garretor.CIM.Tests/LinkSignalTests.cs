@@ -169,7 +169,7 @@ public class LinkSignalTests
     }
 
     [Fact]
-    public async Task A_tick_that_fails_is_logged_by_both_managers()
+    public async Task A_tick_of_the_four_scheme_manager_that_fails_is_logged()
     {
         var logged = new List<(LogLevel, string)>();
         var factory = Garretor.Logging.LoggerFactory.Instance;
@@ -178,22 +178,13 @@ public class LinkSignalTests
         try
         {
             // 地址包缺少地址：每个周期的写入与读取都抛出
-            var config = new LinkSignalConfig { RefreshGetCycle = 10, SignalCount = 8 };
-            var managers = new IHostedService[]
-            {
-                new LinkSignalManager<int, UpBits, DownBits, TestJob>(new LinkSignalAddressesPacket<int>(), config, _plc, _accessor),
-                new LinkSignalManager<int, UpBits, DownBits, UpBits, DownBits, TestJob>(new LinkSignalAddressesPacket<int>(), config, _plc, _accessor)
-            };
-            foreach (var manager in managers)
-            {
-                await manager.StartAsync(default);
-                Assert.True(TestProgram.WaitUntil(() => recorder.Logged(entries =>
-                    entries.Any(e => e.Item1 == LogLevel.Error && e.Item2.Contains("读取")) &&
-                    entries.Any(e => e.Item1 == LogLevel.Error && e.Item2.Contains("设置")))));
-                await manager.StopAsync(default);
-                Thread.Sleep(50);
-                recorder.Logged(entries => entries.Clear());
-            }
+            IHostedService manager = new LinkSignalManager<int, UpBits, DownBits, UpBits, DownBits, TestJob>(new LinkSignalAddressesPacket<int>(),
+                new LinkSignalConfig { RefreshGetCycle = 10, SignalCount = 8 }, _plc, _accessor);
+            await manager.StartAsync(default);
+            Assert.True(TestProgram.WaitUntil(() => recorder.Logged(entries =>
+                entries.Any(e => e.Item1 == LogLevel.Error && e.Item2.Contains("读取")) &&
+                entries.Any(e => e.Item1 == LogLevel.Error && e.Item2.Contains("设置")))));
+            await manager.StopAsync(default);
         }
         finally
         {

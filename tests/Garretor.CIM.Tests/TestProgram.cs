@@ -116,8 +116,10 @@ internal class RecordingLoggerFactory : ILoggerFactory, ILogger
 
     public bool IsEnabled(LogLevel logLevel) => true;
 
-    public void Log<TState>(LogLevel logLevel, EventId eventId, TState state, Exception exception, Func<TState, Exception, string> formatter) =>
-        Logged(entries => entries.Add((logLevel, formatter(state, exception))));
+    public void Log<TState>(LogLevel logLevel, EventId eventId, TState state, Exception exception, Func<TState, Exception, string> formatter)
+    {
+        lock (_entries) _entries.Add((logLevel, formatter(state, exception)));
+    }
 
     /// <summary>
     /// 定时器线程也会写日志，读写都在锁内
@@ -125,10 +127,5 @@ internal class RecordingLoggerFactory : ILoggerFactory, ILogger
     public T Logged<T>(Func<List<(LogLevel, string)>, T> read)
     {
         lock (_entries) return read(_entries);
-    }
-
-    public void Logged(Action<List<(LogLevel, string)>> write)
-    {
-        lock (_entries) write(_entries);
     }
 }
