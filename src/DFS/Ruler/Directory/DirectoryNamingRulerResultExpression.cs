@@ -8,7 +8,7 @@ internal class DirectoryNamingRulerResultExpression : IDirectoryNamingRulerResul
     /// <summary>
     /// 目录层级分隔符 (Path.DirectorySeparatorChar)
     /// </summary>
-    public static readonly string NamigSeperator = Path.DirectorySeparatorChar.ToString();
+    public static readonly string NamingSeparator = Path.DirectorySeparatorChar.ToString();
 
     /// <summary>
     /// 目录层级命名
@@ -24,6 +24,6 @@ internal class DirectoryNamingRulerResultExpression : IDirectoryNamingRulerResul
     {
         // The trailing empty join adds a final separator, so ["A","B"] gives "A\\B\\" on Windows
         // and "A/B/" elsewhere. With no names, the result is just the separator.
-        return string.Join(NamigSeperator, string.Join(NamigSeperator, Names), string.Empty);
+        return string.Join(NamingSeparator, string.Join(NamingSeparator, Names), string.Empty);
     }
 }

@@ -56,7 +56,7 @@ internal class DummyFileNamingRulerResultExpression<TFileExtension> : FileNaming
         var wordList = new List<string>();
 
         // Name
-        wordList.Add(string.Join("_", Names));
+        wordList.Add(string.Join(NamingSeparator, Names));
 
         // Prefix
         wordList.AddRange(PrefixFileExtensionDescrips);

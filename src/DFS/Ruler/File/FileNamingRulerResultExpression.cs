@@ -16,7 +16,7 @@ internal class FileNamingRulerResultExpression<TFileExtension> : IFileNamingRule
     /// <summary>
     /// Placed between name sections, so ["LOT","01"] with suffix ".csv" gives "LOT_01.csv".
     /// </summary>
-    public const string NamigSeperator = "_";
+    public const string NamingSeparator = "_";
 
     protected IFileExtensionDescripHandler<TFileExtension> FileExtensionDescripHandler => _fileExtensionDescripHandler;
 
@@ -55,6 +55,6 @@ internal class FileNamingRulerResultExpression<TFileExtension> : IFileNamingRule
     {
         // The suffix is appended directly, so it is expected to carry its own leading dot if one
         // is wanted.
-        return string.Join(string.Empty, string.Join(NamigSeperator, Names), FileExtensionDescrip.Suffix);
+        return string.Join(string.Empty, string.Join(NamingSeparator, Names), FileExtensionDescrip.Suffix);
     }
 }
