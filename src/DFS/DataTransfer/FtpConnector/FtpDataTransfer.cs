@@ -47,8 +47,8 @@ public class FtpDataTransfer : IFtpDataTransfer, IDisposable
             // The @ in the template logs the anonymous object's fields as structured values.
             _logger.LogInformation("<FtpDataTransfer>开始上传ftp文件：\r\n{@value}", new
             {
-                value1 = localFilePath,
-                value2 = remoteDirectoryExpression.ToString()
+                LocalFilePath = localFilePath,
+                RemoteDirectory = remoteDirectoryExpression.ToString()
             });
             // A cancelled token surfaces here as an exception and is caught below, returning
             // IsSuccess false.
@@ -59,9 +59,9 @@ public class FtpDataTransfer : IFtpDataTransfer, IDisposable
         catch (Exception ex)
         {
             ErrorHandling(ex, localFilePath);
-            return await Task.FromResult(new FtpResult { IsSuccess = false, ErrorMessage = ex.InnerAggregateMessage() });
+            return new FtpResult { IsSuccess = false, ErrorMessage = ex.InnerAggregateMessage() };
         }
-        return await Task.FromResult(new FtpResult { IsSuccess = true });
+        return new FtpResult { IsSuccess = true };
     }
 
     /// <summary>
@@ -79,9 +79,9 @@ public class FtpDataTransfer : IFtpDataTransfer, IDisposable
         {
             _logger.LogInformation("<FtpDataTransfer>开始上传ftp文件：\r\n{@value}", new
             {
-                value1 = localFilePath,
-                value2 = remoteDirectoryExpression.ToString(),
-                value3 = remoteFileNameExpression.ToString(),
+                LocalFilePath = localFilePath,
+                RemoteDirectory = remoteDirectoryExpression.ToString(),
+                RemoteFileName = remoteFileNameExpression.ToString(),
             });
             // Uploads under the name from remoteFileNameExpression instead of the local file name.
             if (await _ftp.UploadFileAsync(localFilePath, remoteDirectoryExpression.ToString(), remoteFileNameExpression.ToString(), token) == FtpStatus.Failed)
@@ -90,9 +90,9 @@ public class FtpDataTransfer : IFtpDataTransfer, IDisposable
         catch (Exception ex)
         {
             ErrorHandling(ex, localFilePath);
-            return await Task.FromResult(new FtpResult { IsSuccess = false, ErrorMessage = ex.InnerAggregateMessage() });
+            return new FtpResult { IsSuccess = false, ErrorMessage = ex.InnerAggregateMessage() };
         }
-        return await Task.FromResult(new FtpResult { IsSuccess = true });
+        return new FtpResult { IsSuccess = true };
     }
 
     public async Task<FtpResult> MakeDirAsync(INamingRulerResultExpression remoteDirectoryExpression, CancellationToken token = default)
@@ -105,9 +105,9 @@ public class FtpDataTransfer : IFtpDataTransfer, IDisposable
         catch (Exception ex)
         {
             ErrorHandling(ex);
-            return await Task.FromResult(new FtpResult { IsSuccess = false, ErrorMessage = ex.InnerAggregateMessage() });
+            return new FtpResult { IsSuccess = false, ErrorMessage = ex.InnerAggregateMessage() };
         }
-        return await Task.FromResult(new FtpResult { IsSuccess = true });
+        return new FtpResult { IsSuccess = true };
     }
 
     /// <summary>
