@@ -165,10 +165,10 @@ public static class AssemblyUtils
 
         for (int i = 0; i < destGenericArguments.Length; i++)
         {
-            var argType = destGenericArguments[i];
-            var qArgType = sourceGenericArguments[i];
+            var destArgType = destGenericArguments[i];
+            var sourceArgType = sourceGenericArguments[i];
             // The source argument matches when it is the destination argument or derives from it.
-            if (!argType.IsAssignableFrom(qArgType))
+            if (!destArgType.IsAssignableFrom(sourceArgType))
             {
                 return false;
             }
@@ -231,17 +231,17 @@ public static class AssemblyUtils
                 // contains each desired argument, in any order.
                 if (implementedInterfaceArguments.Length == desireTypeArguments.Length)
                 {
-                    bool flag = false;
+                    bool missingArgument = false;
                     foreach (var argument in desireTypeArguments)
                     {
                         if (implementedInterfaceArguments.Any(q => q.Equals(argument)) == false)
                         {
-                            flag = true;
+                            missingArgument = true;
                             break;
                         }
                     }
 
-                    if (flag == false)
+                    if (missingArgument == false)
                     {
                         // When several types qualify, the last one created wins, and each match
                         // constructs a new instance. Null is returned when nothing matches.
