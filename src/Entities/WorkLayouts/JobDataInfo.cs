@@ -83,14 +83,14 @@ public class JobDataInfo<TJobData> where TJobData : IJobDataBase
     /// </summary>
     public override bool Equals(object obj)
     {
-        var tmp = obj as JobDataInfo<TJobData>;
-        if (tmp is null)
+        var other = obj as JobDataInfo<TJobData>;
+        if (other is null)
             return false;
 
-        if (JobDataStatus != tmp.JobDataStatus)
+        if (JobDataStatus != other.JobDataStatus)
             return false;
 
-        if (!Equals(JobData, tmp.JobData))
+        if (!Equals(JobData, other.JobData))
             return false;
 
         return true;

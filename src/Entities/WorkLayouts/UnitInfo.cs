@@ -51,19 +51,19 @@ public class UnitInfo<TJobData> where TJobData : IJobDataBase
     /// </summary>
     public override bool Equals(object obj)
     {
-        var tmp = obj as UnitInfo<TJobData>;
-        if (tmp is null)
+        var other = obj as UnitInfo<TJobData>;
+        if (other is null)
             return false;
 
-        if (UnitID != tmp.UnitID)
+        if (UnitID != other.UnitID)
             return false;
 
         // SequenceEqual calls JobDataInfo.Equals, so element order matters.
-        if (JobDataInfos is not null && tmp.JobDataInfos is not null && !JobDataInfos.SequenceEqual(tmp.JobDataInfos))
+        if (JobDataInfos is not null && other.JobDataInfos is not null && !JobDataInfos.SequenceEqual(other.JobDataInfos))
             return false;
-        else if ((JobDataInfos is null && tmp.JobDataInfos is not null))
+        else if ((JobDataInfos is null && other.JobDataInfos is not null))
             return false;
-        else if (JobDataInfos is not null && tmp.JobDataInfos is null)
+        else if (JobDataInfos is not null && other.JobDataInfos is null)
             return false;
 
         return true;
