@@ -123,12 +123,12 @@ namespace Garretor.CIM.Managers.HistoryManagers
         public virtual async Task<List<TEntity>> GetListAsync(int pageIndex, int pageSize = 10)
         {
             // Orders newest first by Id. The total count is discarded here.
-            var (lst, ct) = await Repository.GetListAsync<TEntity>(pv => true, orderBy: orderBy =>
+            var (rows, _) = await Repository.GetListAsync<TEntity>(pv => true, orderBy: orderBy =>
             {
                 orderBy.OrderByDescending(r => r.Id);
             }, pageIndex: pageIndex, pageSize: pageSize);
 
-            return lst;
+            return rows;
         }
 
 
@@ -199,26 +199,26 @@ namespace Garretor.CIM.Managers.HistoryManagers
         {
             // The count uses the same predicate as the delete, so only matching rows are trimmed.
             // Rows outside the predicate never count toward svSum.
-            var rdCount = await Repository.GetCountAsync(delPredicate);
+            var recordCount = await Repository.GetCountAsync(delPredicate);
             // If svSum is zero or negative, every matching row is above the limit and gets
             // deleted.
-            if (rdCount > svSum)
+            if (recordCount > svSum)
             {
-                // Example: 120 matching rows with svSum 100 gives dlCount 20, the 20 lowest Ids.
+                // Example: 120 matching rows with svSum 100 gives deleteCount 20, the 20 lowest Ids.
                 // Convert.ToInt32 throws OverflowException if the excess passes int.MaxValue.
-                var dlCount = Convert.ToInt32(rdCount - svSum);
-                // Page 1 with page size dlCount selects exactly the oldest excess rows. This
+                var deleteCount = Convert.ToInt32(recordCount - svSum);
+                // Page 1 with page size deleteCount selects exactly the oldest excess rows. This
                 // depends on the repository's pages being 1-based.
-                var (rdLst, _) = await Repository.GetListAsync(delPredicate, orderBy =>
+                var (records, _) = await Repository.GetListAsync(delPredicate, orderBy =>
                 {
                     orderBy.OrderBy(r => r.Id);   //越早保存的数据，优先删除
-                }, 1, dlCount);
-                var lst = rdLst.Select(s => s.Id).ToList();
+                }, 1, deleteCount);
+                var ids = records.Select(s => s.Id).ToList();
                 // Guards against calling the bulk delete with an empty id list if rows vanished
                 // between the count and the query.
-                if (lst.Count > 0)
+                if (ids.Count > 0)
                 {
-                    await Repository.DeleteManyAsync<TEntity>(lst);
+                    await Repository.DeleteManyAsync<TEntity>(ids);
                 }
             }
         }

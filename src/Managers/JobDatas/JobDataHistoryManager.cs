@@ -54,14 +54,14 @@ namespace Garretor.CIM.Managers.JobDatas
             {
                 // The default of 20 applies only when the type is neither Receive nor Send, for
                 // example a value cast from an undefined number.
-                int SaveSum = 20;
+                int saveSum = 20;
                 switch (receiveSendHistoryType)
                 {
                     case BaseJobDataHistoryType.Receive:
-                        SaveSum = _workLayoutConfig.ReceiveHistoryTotal;
+                        saveSum = _workLayoutConfig.ReceiveHistoryTotal;
                         break;
                     case BaseJobDataHistoryType.Send:
-                        SaveSum = _workLayoutConfig.SendHistoryTotal;
+                        saveSum = _workLayoutConfig.SendHistoryTotal;
                         break;
                     default:break;
                 }
@@ -77,8 +77,8 @@ namespace Garretor.CIM.Managers.JobDatas
                     JobDataJsonStr = jobData.ToJson()
                 };
                 // Pruning is filtered by the same history type, so the Receive limit never removes
-                // Send records and the reverse. The limit is SaveSum.
-                await InsertAndDeleteAsync(nowJobHistoryInfo, t => t.HistoryType == receiveSendHistoryType, SaveSum);
+                // Send records and the reverse. The limit is saveSum.
+                await InsertAndDeleteAsync(nowJobHistoryInfo, t => t.HistoryType == receiveSendHistoryType, saveSum);
             });
         }
 
@@ -118,12 +118,9 @@ namespace Garretor.CIM.Managers.JobDatas
         {
             // Pages hold a fixed 10 records in ascending Id order, so the oldest records come
             // first. For example, 25 records of one type give a total of 25 across three pages.
-            var resDelInfo = await base.GetListAndCountAsync(
+            return await base.GetListAndCountAsync(
                 t => t.HistoryType.Equals(receiveSendHistoryType), 
                  orderBy => orderBy.OrderBy(r => r.Id), pageIndex,10);
-            var resRecords = resDelInfo.Item1;
-            var resTotalRecordCount = resDelInfo.Item2;
-            return (resRecords, resTotalRecordCount);
         }
     }
 }

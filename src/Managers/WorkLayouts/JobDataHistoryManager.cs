@@ -62,8 +62,7 @@ namespace Garretor.CIM.Managers.WorkLayouts {
         /// <returns></returns>
         public async Task<long> GetHistoryCount(ushort cassetteSeqNo, ushort jobSeqNo) {
             return await Task.Run(async () => {
-                long counts = await base.GetCountAsync(w => w.CassetteSeqNo == cassetteSeqNo && w.JobSeqNo == jobSeqNo);
-                return counts;
+                return await base.GetCountAsync(w => w.CassetteSeqNo == cassetteSeqNo && w.JobSeqNo == jobSeqNo);
             });
         }
 
@@ -77,8 +76,7 @@ namespace Garretor.CIM.Managers.WorkLayouts {
         public async Task<(List<JobDataHistory> resRecords, long resTotalRecordCount)> GetListAndCountAsync(JobDataHistoryType receiveSendHistoryType, int pageIndex) {
             // The page size is fixed at 10 and rows are sorted by Id ascending, so pages run
             // oldest first.
-            var (resRecords, resTotalRecordCount) = await base.GetListAndCountAsync(t => t.HistoryType.Equals(receiveSendHistoryType), orderBy: orderBy => orderBy.OrderBy(r => r.Id), pageIndex: pageIndex, pageSize: 10);
-            return (resRecords, resTotalRecordCount);
+            return await base.GetListAndCountAsync(t => t.HistoryType.Equals(receiveSendHistoryType), orderBy: orderBy => orderBy.OrderBy(r => r.Id), pageIndex: pageIndex, pageSize: 10);
         }
 
         /// <summary>
