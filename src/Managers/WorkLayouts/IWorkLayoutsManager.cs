@@ -46,7 +46,7 @@ namespace Garretor.CIM.Managers.WorkLayouts
         UnitInfo<TJobData>[] GetDispUnitInfos();
         WorkLayoutConfig GetWorkLayoutConfig();
         List<object> GetUcJobDataInfoList();
-        void SetUcJobDataInfoList(object ucUcJobDataInfo);
+        void SetUcJobDataInfoList(object ucJobDataInfo);
         /// <summary>
         /// Gives access to the machine-side accessor that does the actual reads, writes and moves
         /// of job data.

@@ -36,7 +36,7 @@ namespace Garretor.CIM.Managers.WorkLayouts
         public Func<JobDataInfo<TJobData>, FuncJobDataReturn<TJobData>> JobDataRequestBySNFunc { get; set; }
         public Func<JobDataInfo<TJobData>, FuncJobDataReturn<TJobData>> JobDataRequestByGlassIDFunc { get; set; }
         public Func<JobDataInfo<TJobData>, FuncJobDataReturn<TJobData>> JobDataRequestByFPCIDFunc { get; set; }
-        private List<object> _ucUcJobDataInfoList = new List<object>();
+        private List<object> _ucJobDataInfoList = new List<object>();
 
         public WorkLayoutsManager(IRepository repository, WorkLayoutConfig workLayoutConfig,
             IBaseDispenserAccessor<TJobData> baseDispenserAccessor, ICommunicator<TAddress> communicator)
@@ -129,16 +129,16 @@ namespace Garretor.CIM.Managers.WorkLayouts
 
         public List<object> GetUcJobDataInfoList()
         {
-            return _ucUcJobDataInfoList;
+            return _ucJobDataInfoList;
         }
 
         /// <summary>
         /// Despite the name, this appends; repeated calls add duplicates and nothing clears the
         /// list.
         /// </summary>
-        public void SetUcJobDataInfoList(object ucUcJobDataInfo)
+        public void SetUcJobDataInfoList(object ucJobDataInfo)
         {
-            _ucUcJobDataInfoList.Add(ucUcJobDataInfo);
+            _ucJobDataInfoList.Add(ucJobDataInfo);
         }
 
         public IBaseDispenserAccessor<TJobData> GetBaseDispenserAccessor()

@@ -15,8 +15,6 @@ using System.Timers;
 
 namespace Garretor.CIM.Managers.WorkLayouts
 {
-    #region DTO
-
     /// <summary>
     /// Polls every unit's work data on a timer, raises a machine alarm for data-only jobs while in
     /// operation mode, and reports each unit to the display through DataChanged.
@@ -139,9 +137,9 @@ namespace Garretor.CIM.Managers.WorkLayouts
 
         public List<object> GetUcJobDataInfoList() => _ucJobDataInfoList;
 
-        public void SetUcJobDataInfoList(object ucUcJobDataInfo)
+        public void SetUcJobDataInfoList(object ucJobDataInfo)
         {
-            this._ucJobDataInfoList.Add(ucUcJobDataInfo);
+            this._ucJobDataInfoList.Add(ucJobDataInfo);
         }
 
         public IDispenserAccessorBase<TJobData> GetBaseDispenserAccessor() => _baseDispenserAccessor;
@@ -157,6 +155,5 @@ namespace Garretor.CIM.Managers.WorkLayouts
             _timer.Stop();
             await Task.CompletedTask;
         }
-        #endregion
     }
 }
