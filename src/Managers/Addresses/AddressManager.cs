@@ -91,16 +91,16 @@ namespace Garretor.CIM.Managers.Addresses
             // overwritten. Backups are never pruned.
             if (System.IO.File.Exists(LocalPath))
             {
-                var pth = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(LocalPath), "CimAddressBak");
-                if (!System.IO.Directory.Exists(pth))
+                var backupPath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(LocalPath), "CimAddressBak");
+                if (!System.IO.Directory.Exists(backupPath))
                 {
-                    System.IO.Directory.CreateDirectory(pth);
+                    System.IO.Directory.CreateDirectory(backupPath);
                 }
                 // Millisecond timestamps keep names distinct, and the overwrite flag covers a
                 // clash within the same millisecond.
-                var fn = System.IO.Path.GetFileNameWithoutExtension(LocalPath) + "-" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + ".json";
-                pth = System.IO.Path.Combine(pth, fn);
-                System.IO.File.Copy(LocalPath, pth, true);
+                var backupFileName = System.IO.Path.GetFileNameWithoutExtension(LocalPath) + "-" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + ".json";
+                backupPath = System.IO.Path.Combine(backupPath, backupFileName);
+                System.IO.File.Copy(LocalPath, backupPath, true);
             }
             // Saves the in-memory CimAddresses, which is null before Load or the first-run
             // default, under the same root node that Load expects.

@@ -23,11 +23,11 @@ namespace Garretor.CIM.Managers.Addresses
 
             // Null entries do not count, so a list holding only nulls also falls back to the
             // empty-result delegate.
-            var offsetTable = 0;
+            var offsetCount = 0;
             foreach (var item in addressOffset)
-                if (item != null) offsetTable++;
+                if (item != null) offsetCount++;
 
-            if (offsetTable <= 0)
+            if (offsetCount <= 0)
                 GetOffsetAddressValue = NoneOffsetAddress;
 
         }
@@ -39,13 +39,13 @@ namespace Garretor.CIM.Managers.Addresses
 
             // Both range ends are inclusive, and when ranges overlap for one area the earliest
             // entry in the list wins.
-            var areaType = _addressOffset.FirstOrDefault((q) => q.AreaType.Equals(EventAddress.Value.Area) && plcAddress >= q.StartRange && plcAddress <= q.EndRange);
+            var offsetEntry = _addressOffset.FirstOrDefault((q) => q.AreaType.Equals(EventAddress.Value.Area) && plcAddress >= q.StartRange && plcAddress <= q.EndRange);
 
-            if (areaType != null)
+            if (offsetEntry != null)
             {
                 // Rebase onto the table's offset, e.g. address 105 in a range starting at 100 with
                 // offset 512 gives 105 - 100 + 512 = 517, then formatted with format.
-                plcAddress = plcAddress - areaType.StartRange + areaType.Offset;
+                plcAddress = plcAddress - offsetEntry.StartRange + offsetEntry.Offset;
                 return plcAddress.ToHexString(format);
             }
             else
